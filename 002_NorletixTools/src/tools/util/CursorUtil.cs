@@ -1,0 +1,41 @@
+using System.Windows.Forms;
+using System.Drawing;
+
+namespace Norletix.Tools.tools.util
+{
+    /// <summary>
+    /// Supplies a fully transparent 1×1 cursor to hide the pointer over one control at a time.
+    /// </summary>
+    public class CursorUtil
+    {
+        private Cursor cursor;
+        public CursorUtil()
+        {
+            initCursor();
+        }
+        private void initCursor()
+        {
+            var bmp1 = new Bitmap(1, 1);
+            var graphics = Graphics.FromImage(bmp1);
+            graphics.FillRectangle(Brushes.Black, graphics.VisibleClipBounds);
+            graphics.Dispose();
+
+            // With no argument, MakeTransparent uses the bottom-left pixel's colour, so the single
+            // black pixel becomes transparent.
+            bmp1.MakeTransparent();
+            var icon1 = Icon.FromHandle(bmp1.GetHicon());
+            cursor = new Cursor(icon1.Handle);
+
+        }
+
+        public void HideCursor(Control c)
+        {
+            c.Cursor = cursor;
+        }
+        public void ShowCursor(Control c)
+        {
+            c.Cursor = Cursors.Default;
+        }
+    }
+
+}
