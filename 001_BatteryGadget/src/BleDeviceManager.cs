@@ -70,6 +70,26 @@ namespace BatteryGadget
         }
 
         /// <summary>
+        /// BLEデバイスの監視を停止する
+        /// </summary>
+        public void StopBleDeviceWatcher()
+        {
+            if (deviceWatcher != null)
+            {
+                // The handlers are removed before Stop, so a watcher stopped on purpose raises
+                // nothing more and BleDevicesOnStop does not start it again.
+                deviceWatcher.Added -= new TypedEventHandler<DeviceWatcher, DeviceInformation>(DeviceWatcher_Added);
+                deviceWatcher.Updated -= new TypedEventHandler<DeviceWatcher, DeviceInformationUpdate>(DeviceWatcher_Updated);
+                deviceWatcher.Removed -= new TypedEventHandler<DeviceWatcher, DeviceInformationUpdate>(DeviceWatcher_Removed);
+                deviceWatcher.EnumerationCompleted -= new TypedEventHandler<DeviceWatcher, Object>(DeviceWatcher_EnumerationCompleted);
+                deviceWatcher.Stopped -= new TypedEventHandler<DeviceWatcher, Object>(DeviceWatcher_Stopped);
+
+                deviceWatcher.Stop();
+                deviceWatcher = null;
+            }
+        }
+
+        /// <summary>
         /// 検知したデバイスをリストに入れる
         /// </summary>
         public BluetoothLEDeviceDisplay[] GetBluetoothLEDeviceDisplays()

@@ -522,8 +522,10 @@ namespace BatteryGadget
             const BindingFlags hidden = BindingFlags.NonPublic | BindingFlags.Instance;
             t.GetField("text", hidden).SetValue(ni, text);
             // The shell copy is refreshed only when the icon is already added. Otherwise the
-            // stored text is used once the icon is added.
-            if ((bool)t.GetField("added", hidden).GetValue(ni))
+            // stored text is used once the icon is added. A framework without the field (Mono)
+            // has only the stored text.
+            FieldInfo added = t.GetField("added", hidden);
+            if (added != null && (bool)added.GetValue(ni))
                 t.GetMethod("UpdateIcon", hidden).Invoke(ni, new object[] { true });
         }
 

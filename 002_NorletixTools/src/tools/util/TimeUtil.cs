@@ -44,6 +44,7 @@ namespace Norletix.Tools.tools.util
         public async System.Threading.Tasks.Task<bool> waitNextFrame()
         {
             var wait = false;
+            frameCount++;
             while (sw.ElapsedMilliseconds < frameCount * frameInterval)
             {
                 wait = true;
