@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using BatteryGadget;
+using Norletix.Tools.Data;
+
+namespace Tests.Gadget
+{
+    /// <summary>Starts the gadget's MainForm the way Program.Main does, from a given setting.xml.</summary>
+    internal static class Gadget
+    {
+        public static MainForm Start(Action<SaveData> settings = null)
+        {
+            File.Delete(Ui.SettingFile);
+            if (settings != null)
+            {
+                var saveData = new SaveData();
+                settings(saveData);
+                SaveDataManager.Save(saveData);
+            }
+            var form = new MainForm();
+            form.Show();
+            return form;
+        }
+
+        public static BatteryStatus[] VisibleRows(MainForm form) =>
+            ((BatteryStatus[])Ui.Get(form, "status")).Where(row => row.Visible).ToArray();
+
+        public static string RowText(BatteryStatus row) =>
+            ((Control)Ui.Get(row, "label_name")).Text + " " + ((Control)Ui.Get(row, "label_vol")).Text;
+
+        public static string[] RowTexts(MainForm form) => VisibleRows(form).Select(RowText).ToArray();
+
+        public static string Tooltip(MainForm form) => ((NotifyIcon)Ui.Get(form, "notifyIcon")).Text;
+
+        public static string Message(MainForm form) => ((Label)Ui.Get(form, "label_message")).Text;
+    }
+}

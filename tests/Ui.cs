@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// Runs every test's forms on one UI thread, as a program has, and gives the host what every
+    /// Windows profile has: the Run key in the user's registry.
+    /// </summary>
+    internal static class Ui
+    {
+        private static readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
+
+        public static readonly string SettingFile = AppDomain.CurrentDomain.BaseDirectory + "setting.xml";
+
+        static Ui()
+        {
+            Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run").Close();
+            var thread = new Thread(() =>
+            {
+                foreach (Action action in queue.GetConsumingEnumerable()) action();
+            }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+        }
+
+        public static void Run(Action action)
+        {
+            Exception error = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                queue.Add(() =>
+                {
+                    try { action(); }
+                    catch (Exception e) { error = e; }
+                    finally { done.Set(); }
+                });
+                done.Wait();
+            }
+            if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
+        }
+
+        /// <summary>Handles the UI thread's messages until the condition holds.</summary>
+        public static void PumpUntil(Func<bool> condition, int timeoutMilliseconds = 15000)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (watch.ElapsedMilliseconds > timeoutMilliseconds) throw new TimeoutException();
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        public static void Pump(int milliseconds)
+        {
+            var watch = Stopwatch.StartNew();
+            PumpUntil(() => watch.ElapsedMilliseconds >= milliseconds);
+        }
+
+        public static string TempFile(string text)
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        public static object Get(object target, string field) =>
+            target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+
+        public static object Call(object target, string method, params object[] args) =>
+            target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).Invoke(target, args);
+    }
+}
