@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
@@ -60,6 +61,39 @@ namespace Tests
                 Application.DoEvents();
                 Thread.Sleep(10);
             }
+        }
+
+        /// <summary>
+        /// Runs show, which opens a modal form of type T; once it is visible, answer sets it and
+        /// presses a button. Message boxes shown meanwhile are closed.
+        /// </summary>
+        public static void Answer<T>(Action show, Action<T> answer) where T : Form
+        {
+            bool answered = false;
+            Exception error = null;
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
+                    {
+                        if (open is T dialog && dialog.Visible && !answered)
+                        {
+                            answered = true;
+                            try { answer(dialog); }
+                            catch (Exception failure) { error = failure; dialog.Close(); }
+                        }
+                        else if (open.GetType().Name.Contains("MessageBox"))
+                        {
+                            open.Close();
+                        }
+                    }
+                };
+                timer.Start();
+                show();
+            }
+            if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
+            Assert.True(answered);
         }
 
         public static void Pump(int milliseconds)

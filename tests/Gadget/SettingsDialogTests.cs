@@ -31,37 +31,9 @@ namespace Tests.Gadget
             File.Delete(deviceFile);
         }
 
-        /// <summary>
-        /// Chooses 設定 in the menu; once the dialog shows, act sets it and presses a button. Message
-        /// boxes shown meanwhile are answered.
-        /// </summary>
-        private static void Settings(MainForm form, Action<SettingForm> act)
-        {
-            bool acted = false;
-            Exception error = null;
-            using (var timer = new Timer { Interval = 100 })
-            {
-                timer.Tick += (sender, e) =>
-                {
-                    foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
-                    {
-                        if (open is SettingForm dialog && dialog.Visible && !acted)
-                        {
-                            acted = true;
-                            try { act(dialog); }
-                            catch (Exception failure) { error = failure; dialog.Close(); }
-                        }
-                        else if (open.GetType().Name.Contains("MessageBox"))
-                        {
-                            open.Close();
-                        }
-                    }
-                };
-                timer.Start();
-                Ui.Call(form, "設定ToolStripMenuItem_Click", null, EventArgs.Empty);
-            }
-            if (error != null) throw error;
-        }
+        /// <summary>Chooses 設定 in the menu; once the dialog shows, act sets it and presses a button.</summary>
+        private static void Settings(MainForm form, Action<SettingForm> act) =>
+            Ui.Answer(() => Ui.Call(form, "設定ToolStripMenuItem_Click", null, EventArgs.Empty), act);
 
         private static T Control<T>(SettingForm dialog, string name) => (T)Ui.Get(dialog, name);
 
