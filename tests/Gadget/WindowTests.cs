@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using BatteryGadget;
+using Microsoft.Win32;
 using Norletix.Tools.Data;
 using Xunit;
 
@@ -12,7 +13,7 @@ namespace Tests.Gadget
     public class WindowTests
     {
         [Fact]
-        public void MenuItemsPlaceTheWindowAndExitSaves()
+        public void MenuItemsPlaceTheWindowAndSessionEndAndExitSave()
         {
             foreach (string field in new[] { "initialTop", "initialLeft", "initialSize" })
             {
@@ -36,6 +37,10 @@ namespace Tests.Gadget
 
                 Ui.Call(form, "起動時の位置にToolStripMenuItem_Click", null, EventArgs.Empty);
                 Assert.Equal(new Point(200, 150), form.Location);
+
+                File.Delete(Ui.SettingFile);
+                Ui.Call(form, "SystemEvents_SessionEnding", null, new SessionEndingEventArgs(SessionEndReasons.Logoff));
+                Assert.True(File.Exists(Ui.SettingFile));
 
                 File.Delete(Ui.SettingFile);
                 Ui.Call(form, "終了ToolStripMenuItem_Click", null, EventArgs.Empty);
