@@ -115,4 +115,27 @@ namespace Tests
         public static object Call(object target, string method, params object[] args) =>
             target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).Invoke(target, args);
     }
+
+    /// <summary>A temporary file that an environment variable names while a test runs.</summary>
+    internal sealed class EnvironmentFile : IDisposable
+    {
+        private readonly string variable;
+
+        public EnvironmentFile(string variable, string text)
+        {
+            this.variable = variable;
+            Path = Ui.TempFile(text);
+            Environment.SetEnvironmentVariable(variable, Path);
+        }
+
+        public string Path { get; }
+
+        public void Write(string text) => File.WriteAllText(Path, text);
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable(variable, null);
+            File.Delete(Path);
+        }
+    }
 }

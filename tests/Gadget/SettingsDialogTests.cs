@@ -11,25 +11,9 @@ namespace Tests.Gadget
 {
     public class SettingsDialogTests : IDisposable
     {
-        private const string Devices = @"[
-  { ""id"": ""kb"", ""name"": ""Keyboard"", ""connected"": true, ""connectable"": true, ""level"": 80 },
-  { ""id"": ""ms"", ""name"": ""Mouse"", ""connected"": true, ""connectable"": true, ""level"": 35 },
-  { ""id"": ""hp"", ""name"": ""Headphones"", ""connected"": false, ""connectable"": true, ""level"": 60 },
-  { ""id"": ""pen"", ""name"": ""Pen"", ""connected"": true, ""connectable"": true, ""level"": 0 }
-]";
+        private readonly EnvironmentFile devices = new EnvironmentFile("BLE_DEVICES_FILE", StandAloneModeTests.Devices);
 
-        private readonly string deviceFile = Ui.TempFile(Devices);
-
-        public SettingsDialogTests()
-        {
-            Environment.SetEnvironmentVariable("BLE_DEVICES_FILE", deviceFile);
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("BLE_DEVICES_FILE", null);
-            File.Delete(deviceFile);
-        }
+        public void Dispose() => devices.Dispose();
 
         /// <summary>Chooses 設定 in the menu; once the dialog shows, act sets it and presses a button.</summary>
         private static void Settings(MainForm form, Action<SettingForm> act) =>
@@ -48,7 +32,7 @@ namespace Tests.Gadget
                 Settings(form, dialog =>
                 {
                     var list = Control<ListView>(dialog, "deviceList");
-                    Assert.Equal(new[] { "Keyboard", "Mouse", "Headphones", "Pen" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
+                    Assert.Equal(new[] { "Keyboard", "Mouse", "Headphones", "Pen", "Belt" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
                     // Mouse is dragged onto the upper half of Keyboard's row, and Pen is checked.
                     ListViewItem mouse = list.Items[1];
                     Point drop = list.PointToScreen(new Point(8, list.Items[0].Bounds.Top + 1));
@@ -59,11 +43,11 @@ namespace Tests.Gadget
                     Control<CheckBox>(dialog, "checkBox_startup").Checked = true;
                     Control<Button>(dialog, "button_ok").PerformClick();
                 });
-                Assert.Equal(new[] { "Mouse 35%", "Keyboard 80%", "Headphones ∞" }, Gadget.RowTexts(form));
+                Assert.Equal(new[] { "Mouse 35%", "Keyboard 80%", "Headphones ∞", "Belt ∞" }, Gadget.RowTexts(form));
                 Assert.True(Regedit.ExistStartup());
                 SaveData saved = SaveDataManager.Load();
                 Assert.Single(saved.GetStringList("HIDDEN_DEVICE_KEYS"));
-                Assert.Equal(4, saved.GetStringList("DEVICE_ORDER").Length);
+                Assert.Equal(5, saved.GetStringList("DEVICE_ORDER").Length);
                 Assert.True(saved.GetBoolean("VISIBLE_NOCONNECT"));
 
                 File.Delete(Ui.SettingFile);
@@ -73,7 +57,7 @@ namespace Tests.Gadget
                     Control<ListView>(dialog, "deviceList").Items[0].Checked = true;
                     Control<Button>(dialog, "button_cancel").PerformClick();
                 });
-                Assert.Equal(new[] { "Mouse 35%", "Keyboard 80%", "Headphones ∞" }, Gadget.RowTexts(form));
+                Assert.Equal(new[] { "Mouse 35%", "Keyboard 80%", "Headphones ∞", "Belt ∞" }, Gadget.RowTexts(form));
                 Assert.True(SaveDataManager.Load().GetBoolean("VISIBLE_NOCONNECT"));
 
                 Settings(form, dialog =>

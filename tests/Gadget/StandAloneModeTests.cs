@@ -9,7 +9,7 @@ namespace Tests.Gadget
 {
     public class StandAloneModeTests : IDisposable
     {
-        private const string Devices = @"[
+        internal const string Devices = @"[
   { ""id"": ""kb"", ""name"": ""Keyboard"", ""connected"": true, ""connectable"": true, ""level"": 80 },
   { ""id"": ""ms"", ""name"": ""Mouse"", ""connected"": true, ""connectable"": true, ""level"": 35 },
   { ""id"": ""hp"", ""name"": ""Headphones"", ""connected"": false, ""connectable"": true, ""level"": 60 },
@@ -18,18 +18,9 @@ namespace Tests.Gadget
   { ""id"": ""belt"", ""name"": ""Belt"", ""connected"": true, ""connectable"": true }
 ]";
 
-        private readonly string deviceFile = Ui.TempFile(Devices);
+        private readonly EnvironmentFile devices = new EnvironmentFile("BLE_DEVICES_FILE", Devices);
 
-        public StandAloneModeTests()
-        {
-            Environment.SetEnvironmentVariable("BLE_DEVICES_FILE", deviceFile);
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("BLE_DEVICES_FILE", null);
-            File.Delete(deviceFile);
-        }
+        public void Dispose() => devices.Dispose();
 
         [Fact]
         public void DeviceFileBecomesRowsAndTooltipAndFollowsEdits()
@@ -46,7 +37,7 @@ namespace Tests.Gadget
                 Assert.Equal(6 + (rowHeight + 6) * 2 + 2, form.Height);
 
                 // The unnamed device gets a name and the mouse goes away: both show at the next read.
-                File.WriteAllText(deviceFile, Devices.Replace(@"""name"": """"", @"""name"": ""Stylus""")
+                devices.Write(Devices.Replace(@"""name"": """"", @"""name"": ""Stylus""")
                     .Replace(@"{ ""id"": ""ms"", ""name"": ""Mouse"", ""connected"": true, ""connectable"": true, ""level"": 35 },", ""));
                 Ui.Pump(3000);
                 Ui.Call(form, "timer_ble_Tick", null, EventArgs.Empty);
@@ -67,12 +58,12 @@ namespace Tests.Gadget
                 Ui.PumpUntil(() => Gadget.VisibleRows(form).Length > 0);
                 object manager = Ui.Get(form, "bleDeviceManager");
 
-                File.Move(deviceFile, deviceFile + ".away");
+                File.Move(devices.Path, devices.Path + ".away");
                 Ui.PumpUntil(() => Ui.Get(form, "bleDeviceManager") != manager);
                 var restarted = (BleDeviceManager)Ui.Get(form, "bleDeviceManager");
                 Assert.Empty(restarted.GetBluetoothLEDeviceDisplays());
 
-                File.Move(deviceFile + ".away", deviceFile);
+                File.Move(devices.Path + ".away", devices.Path);
                 Ui.PumpUntil(() => restarted.GetBluetoothLEDeviceDisplays().Length == 5);
                 form.Close();
             });
@@ -87,7 +78,7 @@ namespace Tests.Gadget
         [Fact]
         public void ManagerKeepsEachIdOnceHoldsUnnamedDevicesAndIgnoresOldWatchers()
         {
-            Environment.SetEnvironmentVariable("BLE_DEVICES_FILE", deviceFile + ".none");
+            Environment.SetEnvironmentVariable("BLE_DEVICES_FILE", devices.Path + ".none");
             Ui.Run(() =>
             {
                 var form = new System.Windows.Forms.Form();

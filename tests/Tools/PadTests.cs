@@ -11,20 +11,11 @@ namespace Tests.Tools
     /// <summary>Pads and keys are pressed by writing the input file of the native stand-ins.</summary>
     public class PadTests : IDisposable
     {
-        private readonly string inputFile = Ui.TempFile("");
+        private readonly EnvironmentFile input = new EnvironmentFile("INPUT_DEVICES_FILE", "");
 
-        public PadTests()
-        {
-            Environment.SetEnvironmentVariable("INPUT_DEVICES_FILE", inputFile);
-        }
+        public void Dispose() => input.Dispose();
 
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("INPUT_DEVICES_FILE", null);
-            File.Delete(inputFile);
-        }
-
-        private void Press(string text) => File.WriteAllText(inputFile, text);
+        private void Press(string text) => input.Write(text);
 
         private static bool[] Directions(CrossPad pad) => new[] { pad.ButtonUP, pad.ButtonRIGHT, pad.ButtonDOWN, pad.ButtonLEFT };
 
