@@ -21,6 +21,9 @@ namespace Tests.Gadget
             }
             var form = new MainForm();
             form.Show();
+            // Under Mono the X server's first placement of the window may arrive late and undo a
+            // size or place set before it.
+            Ui.Pump(300);
             return form;
         }
 

@@ -33,8 +33,6 @@ namespace Tests.Gadget
                 Ui.PumpUntil(() => Gadget.VisibleRows(form).Length > 0);
                 Assert.Equal(new[] { "Keyboard 80%", "Mouse 35%" }, Gadget.RowTexts(form));
                 Assert.Equal("80% : Keyboard\r\n35% : Mouse\r\n", Gadget.Tooltip(form));
-                int rowHeight = Gadget.VisibleRows(form)[0].Height;
-                Assert.Equal(6 + (rowHeight + 6) * 2 + 2, form.Height);
 
                 // The unnamed device gets a name and the mouse goes away: both show at the next read.
                 devices.Write(Devices.Replace(@"""name"": """"", @"""name"": ""Stylus""")
@@ -43,6 +41,7 @@ namespace Tests.Gadget
                 Ui.Call(form, "timer_ble_Tick", null, EventArgs.Empty);
                 Ui.PumpUntil(() => Gadget.RowTexts(form)[1] == "Stylus 50%");
                 Assert.Equal(new[] { "Keyboard 80%", "Stylus 50%" }, Gadget.RowTexts(form));
+                Assert.Equal(6 + (Gadget.VisibleRows(form)[0].Height + 6) * 2 + 2, form.Height);
 
                 form.Close();
                 Assert.True(File.Exists(Ui.SettingFile));
