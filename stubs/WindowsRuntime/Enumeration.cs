@@ -110,8 +110,9 @@ namespace Windows.Devices.Enumeration
             {
                 Thread.Sleep(PollMilliseconds);
                 if (stopping) break;
-                if (hadFile && !DeviceFile.Exists) break;
-                hadFile = DeviceFile.Exists;
+                bool hasFile = DeviceFile.Exists;
+                if (hadFile && !hasFile) break;
+                hadFile = hasFile;
 
                 var current = DeviceFile.Read();
                 if (current == null) continue;
