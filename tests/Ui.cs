@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -16,7 +17,7 @@ namespace Tests
 {
     /// <summary>
     /// Runs every test's forms on one UI thread, as a program has, and gives the host what every
-    /// Windows profile has: the Run key in the user's registry.
+    /// Windows desktop has: the Run key in the user's registry and a system tray (trayer).
     /// </summary>
     internal static class Ui
     {
@@ -27,6 +28,12 @@ namespace Tests
         static Ui()
         {
             Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run").Close();
+            Process tray = Process.Start(new ProcessStartInfo("trayer") { UseShellExecute = false });
+            AppDomain.CurrentDomain.DomainUnload += (sender, e) => tray.Kill();
+            IntPtr display = XOpenDisplay(null);
+            IntPtr selection = XInternAtom(display, "_NET_SYSTEM_TRAY_S0", false);
+            if (!SpinWait.SpinUntil(() => XGetSelectionOwner(display, selection) != IntPtr.Zero, 15000))
+                throw new TimeoutException("trayer gave no system tray");
             var thread = new Thread(() =>
             {
                 foreach (Action action in queue.GetConsumingEnumerable()) action();
@@ -34,6 +41,15 @@ namespace Tests
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
         }
+
+        [DllImport("libX11")]
+        private static extern IntPtr XOpenDisplay(string name);
+
+        [DllImport("libX11")]
+        private static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
+
+        [DllImport("libX11")]
+        private static extern IntPtr XGetSelectionOwner(IntPtr display, IntPtr selection);
 
         public static void Run(Action action)
         {

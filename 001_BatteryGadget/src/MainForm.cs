@@ -523,9 +523,11 @@ namespace BatteryGadget
             t.GetField("text", hidden).SetValue(ni, text);
             // The shell copy is refreshed only when the icon is already added. Otherwise the
             // stored text is used once the icon is added. A framework without the field (Mono)
-            // has only the stored text.
+            // shows the new text through its UpdateSystray.
             FieldInfo added = t.GetField("added", hidden);
-            if (added != null && (bool)added.GetValue(ni))
+            if (added == null)
+                t.GetMethod("UpdateSystray", hidden).Invoke(ni, null);
+            else if ((bool)added.GetValue(ni))
                 t.GetMethod("UpdateIcon", hidden).Invoke(ni, new object[] { true });
         }
 

@@ -20,6 +20,10 @@ namespace Tests.Gadget
                 SaveDataManager.Save(saveData);
             }
             var form = new MainForm();
+            // Mono's NotifyIcon(IContainer) does not join the container, so the form's Dispose
+            // leaves the icon in the tray. A program's process just ends; the tests' domain would
+            // finalize the icon on another thread, which waits for the tray for ever.
+            form.FormClosed += (sender, e) => ((NotifyIcon)Ui.Get(form, "notifyIcon")).Dispose();
             form.Show();
             // Under Mono the X server's first placement of the window may arrive late and undo a
             // size or place set before it.
@@ -35,7 +39,12 @@ namespace Tests.Gadget
 
         public static string[] RowTexts(MainForm form) => VisibleRows(form).Select(RowText).ToArray();
 
-        public static string Tooltip(MainForm form) => ((NotifyIcon)Ui.Get(form, "notifyIcon")).Text;
+        /// <summary>The tooltip that the tray shows for the gadget's icon.</summary>
+        public static string Tooltip(MainForm form)
+        {
+            object icon = Ui.Get(form, "notifyIcon");
+            return ((ToolTip)Ui.Get(icon, "tooltip")).GetToolTip((Control)Ui.Get(icon, "window"));
+        }
 
         public static string Message(MainForm form) => ((Label)Ui.Get(form, "label_message")).Text;
     }

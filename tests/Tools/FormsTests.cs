@@ -35,6 +35,9 @@ namespace Tests.Tools
                 next.Show();
                 Assert.Equal(new Point(140, 120), next.Location);
                 next.Close();
+                // The program's ApplicationExit drops the tray icons; here no program ends (see Gadget.Start).
+                ((NotifyIcon)Ui.Get(gadget, "notifyIcon")).Dispose();
+                ((NotifyIcon)Ui.Get(next, "notifyIcon")).Dispose();
             });
         }
 
