@@ -84,7 +84,7 @@ namespace BatteryGadget
             }
             else
             {
-                label_connect.Visible = false;
+                label_connect.Visible = true;
             }
         }
 
@@ -102,10 +102,12 @@ namespace BatteryGadget
             }
             // Draws the grey track first so the gradient meter is painted over it.
             e.Graphics.DrawLine(pen, 38, 18, this.Width - 40, 18);
+            pen.Dispose();
 
             if (setting.VISIBLE_COLOR_METER && connected)
             {
-                pen = new Pen(new System.Drawing.Drawing2D.LinearGradientBrush(new Point(38, 0), new Point(this.Width - 39, 0), Color.Orange, Color.Lime), 2);
+                var brush = new System.Drawing.Drawing2D.LinearGradientBrush(new Point(38, 0), new Point(this.Width - 39, 0), Color.Orange, Color.Lime);
+                pen = new Pen(brush, 2);
                 // The meter spans x = 38 to Width - 40; with the designer width of 268 that is 1 +
                 // 268 - 78 = 191 pixels.
                 int width = 1 + this.Width - 40 - 38;
@@ -113,6 +115,8 @@ namespace BatteryGadget
                 // keeps at least 1 pixel drawn.
                 width = Math.Max(1, width * battery / 100);
                 e.Graphics.DrawLine(pen, 38, 18, 38 + width, 18);
+                pen.Dispose();
+                brush.Dispose();
             }
         }
 

@@ -59,10 +59,11 @@ namespace BatteryGadget {
         /// </summary>
         public async Task<int> GetBatteryVolume() {
             BluetoothLEDevice bluetoothLeDevice = null;
+            GattDeviceServicesResult result = null;
             try {
                 bluetoothLeDevice = await BluetoothLEDevice.FromIdAsync(this.Id);
 
-                GattDeviceServicesResult result = await bluetoothLeDevice.GetGattServicesForUuidAsync(new Guid("0000180f-0000-1000-8000-00805f9b34fb"));
+                result = await bluetoothLeDevice.GetGattServicesForUuidAsync(new Guid("0000180f-0000-1000-8000-00805f9b34fb"));
 
                 Console.WriteLine("result.Status = " + result.Status);
 
@@ -124,6 +125,12 @@ namespace BatteryGadget {
                 }
             } catch (Exception ex) {
                 Console.WriteLine(ex);
+            } finally {
+                // The device and each service hold an open handle and session until closed.
+                if (result?.Services != null) {
+                    foreach (GattDeviceService service in result.Services) service.Dispose();
+                }
+                bluetoothLeDevice?.Dispose();
             }
             return -1;
         }

@@ -28,8 +28,10 @@ namespace BatteryGadget {
                 DestroyIcon(largeIconHandle);
                 DestroyIcon(smallIconHandle);
                 if (bigSize) {
+                    Icons[1].Dispose();
                     return Icons[0];
                 }
+                Icons[0].Dispose();
                 return Icons[1];
             } catch (Exception) {
                 // ignore any exception

@@ -558,6 +558,7 @@ namespace BatteryGadget
                         {
                             iconDictionary[iconPath + nega.ToString()] = icon.ToBitmap();
                         }
+                        icon.Dispose();
                     }
 
                     image = iconDictionary[iconPath + nega.ToString()];
@@ -804,8 +805,10 @@ namespace BatteryGadget
             if (m.Msg == WM_NCHITTEST) // マウスのヒットテストに関するイベント
             {
                 // 画面上の座標をウィンド上の座標に変換
+                // Each coordinate is a signed 16-bit word, negative on a monitor left of or above
+                // the primary one.
                 Point pos =
-                    this.PointToClient(new Point((int)m.LParam & 0xffff, (int)m.LParam >> 16));
+                    this.PointToClient(new Point((short)(long)m.LParam, (short)((long)m.LParam >> 16)));
                 // Only points inside the client area, widened by one pixel on each side, are
                 // turned into resize hits. Anything else goes to the default handling.
                 if (ClientRectangle.Right + 1 >= pos.X)

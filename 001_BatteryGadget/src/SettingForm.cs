@@ -126,10 +126,11 @@ namespace BatteryGadget
 				// for y 48 to 56.
 				return item.Index + (point.Y >= item.Bounds.Top + (item.Bounds.Height / 2) ? 1 : 0);
 			}
-			// Off any row: above the first row gives 0, anything else (blank space below) gives
-			// the end of the list.
-			return deviceList.Items.Count > 0 && point.Y < deviceList.Items[0].Bounds.Top
-				? 0 : deviceList.Items.Count;
+			// Off any row: above the top visible row (the header of a scrolled list too) gives
+			// that row's index, 0 unless scrolled; anything else (blank space below) gives the
+			// end of the list.
+			return deviceList.Items.Count > 0 && point.Y < deviceList.TopItem.Bounds.Top
+				? deviceList.TopItem.Index : deviceList.Items.Count;
 		}
 
 		private void DeviceList_DragOver(object sender, DragEventArgs e)

@@ -23,7 +23,7 @@ namespace Windows.Devices.Bluetooth
         Uncached = 1,
     }
 
-    public sealed class BluetoothLEDevice
+    public sealed class BluetoothLEDevice : IDisposable
     {
         internal static readonly Guid BatteryService = new Guid("0000180f-0000-1000-8000-00805f9b34fb");
         internal static readonly Guid BatteryLevel = new Guid("00002a19-0000-1000-8000-00805f9b34fb");
@@ -58,6 +58,11 @@ namespace Windows.Devices.Bluetooth
             }
             return Operation.Done(new GattDeviceServicesResult(services));
         }
+
+        /// <summary>A device read from the file holds no handle, so closing it frees nothing.</summary>
+        public void Dispose()
+        {
+        }
     }
 
     internal static class Operation
@@ -87,7 +92,7 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
         public IReadOnlyList<GattDeviceService> Services { get; }
     }
 
-    public sealed class GattDeviceService
+    public sealed class GattDeviceService : IDisposable
     {
         private readonly int level;
 
@@ -104,6 +109,11 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
                 characteristics.Add(new GattCharacteristic(characteristicUuid, level));
             }
             return Operation.Done(new GattCharacteristicsResult(characteristics));
+        }
+
+        /// <summary>No GATT session is opened here, so closing the service frees nothing.</summary>
+        public void Dispose()
+        {
         }
     }
 
