@@ -38,6 +38,10 @@ namespace Tests.Tools
             Assert.True(pad.ButtonDOWN && pad.ButtonCross);
             pad.KeyboardSet(CrossPad.KEYBOARD_BUTTON_Cross, false);
             Assert.True(pad.ButtonDOWN && !pad.ButtonCross);
+            // Each keyboard flag is a button of its own: Escape's button 16 is not PS too.
+            pad.KeyboardSet(CrossPad.KEYBOARD_BUTTON_16 | CrossPad.KEYBOARD_BUTTON_9, true);
+            Assert.True(pad.Button16 && pad.ButtonSHARE);
+            Assert.False(pad.ButtonPS || pad.ButtonPANEL);
             pad.KeyboardReset();
 
             Assert.True(pad.IsKeyboardDown((int)Keys.Escape));
@@ -93,6 +97,18 @@ namespace Tests.Tools
                 Ui.Pump(300);
                 Assert.Equal("BT2", box.Text);
                 Assert.Same(previous, box.GetPadState());
+
+                // Left and entered again within one poll: only the new capture runs, and it waits
+                // for the buttons held on entry to be released.
+                Press("");
+                Ui.Call(box, "padConfigTextBox_Enter", box, EventArgs.Empty);
+                Ui.Pump(300);
+                Ui.Call(box, "padConfigTextBox_Leave", box, EventArgs.Empty);
+                Press("pad 0 0x5");
+                Ui.Call(box, "padConfigTextBox_Enter", box, EventArgs.Empty);
+                Ui.Pump(1000);
+                Assert.Equal("BT2", box.Text);
+                Ui.Call(box, "padConfigTextBox_Leave", box, EventArgs.Empty);
                 form.Close();
             });
         }

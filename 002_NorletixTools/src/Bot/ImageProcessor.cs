@@ -84,13 +84,15 @@ public class ImageProcessor
 	{
 		// Images wider than 4:3 are cropped to a centred 4:3 area. Example: 1920x1080 gives 480 >
 		// 360, so newwidth is 1440 at offset 240, which is then scaled to 320x240.
+		Bitmap cropped=null;
 		if (bitmap.Width/4>bitmap.Height/3)
 		{
 			int newwidth=bitmap.Height*4/3;
-			bitmap=bitmap.Clone(new Rectangle((bitmap.Width-newwidth)/2,0,newwidth,bitmap.Height),bitmap.PixelFormat);
+			bitmap=cropped=bitmap.Clone(new Rectangle((bitmap.Width-newwidth)/2,0,newwidth,bitmap.Height),bitmap.PixelFormat);
 		}
 		// A new bitmap is always returned. The caller keeps ownership of the input.
 		bitmap=new Bitmap(bitmap,320, 240);
+		if (cropped!=null) cropped.Dispose();
 		return bitmap;
 	}
 	
@@ -118,7 +120,7 @@ public class ImageProcessor
 	/// </summary>
 	public double getMatchingAns(FastBitmap target,FastBitmap template,int posx,int posy)
 	{
-		int diff=0;
+		long diff=0;
 		int cnt=0;
 		
 		//For each pixels
@@ -149,7 +151,7 @@ public class ImageProcessor
 	/// </summary>
 	public double getMatchingAns(Bitmap target,FastBitmap template,int posx,int posy)
 	{
-		int diff=0;
+		long diff=0;
 		int cnt=0;
 		
 		for (int y=0; y<template.Height; y++)
@@ -193,7 +195,7 @@ public class ImageProcessor
 	
 	public double getMatchingAnsDQX(Bitmap target,FastBitmap template,int posx,int posy)
 	{
-		int diff=0;
+		long diff=0;
 		int cnt=0;
 		
 		check(posx,posy);
@@ -222,7 +224,7 @@ public class ImageProcessor
 	
 	public double getMatchingAnsDQX(FastBitmap target,FastBitmap template,int posx,int posy)
 	{
-		int diff=0;
+		long diff=0;
 		int cnt=0;
 		
 		check(posx,posy);
@@ -252,7 +254,7 @@ public class ImageProcessor
 	/// </summary>
 	public double getMatchingAnsX(Bitmap target,FastBitmap template,int posx,int posy)
 	{
-		int diff=0;
+		long diff=0;
 		int cnt=0;
 		
 		for (int y=0; y<template.Height; y++)
@@ -282,7 +284,7 @@ public class ImageProcessor
 	/// <param name="b"> weight of the blue channel</param>
 	public double getColMatchingAns(Bitmap target,FastBitmap template,int posx,int posy,int r,int g,int b)
 	{
-		int area=0;
+		long area=0;
 		int cnt=0;
 
 		for (int y=0; y<template.Height; y++)
@@ -311,7 +313,7 @@ public class ImageProcessor
 	/// </summary>
 	public double getBinMatchingAns(Bitmap target,FastBitmap template,int posx,int posy,int threshold)
 	{
-		int diff=0;
+		long diff=0;
 		int cnt=0;
 
 		for (int y=0; y<template.Height; y++)
@@ -342,7 +344,7 @@ public class ImageProcessor
 	/// </summary>
 	public double getBinMatchingGreenAns(Bitmap target,FastBitmap template,int posx,int posy,int threshold)
 	{
-		int diff=0;
+		long diff=0;
 		int cnt=0;
 
 		for (int y=0; y<template.Height; y++)
@@ -373,7 +375,7 @@ public class ImageProcessor
 	public double getContrastedMatchingAns(Bitmap target,FastBitmap template,
 		int posx,int posy,int r,int g,int b)
 	{
-		int diff=0;
+		long diff=0;
 		int cnt=0;
 		
 		int n=template.Width*template.Height;
@@ -450,7 +452,7 @@ public class ImageProcessor
 	public double getColMatchingAns(FastBitmap target,FastBitmap template,
 		int posx,int posy,int r,int g,int b)
 	{
-		int area=0;
+		long area=0;
 		int cnt=0;
 
 		for (int y=0; y<template.Height; y++)

@@ -32,9 +32,11 @@ public class SaveDataManager
 			xws.Indent=true;
 			xws.IndentChars="\t";
 			xws.NewLineOnAttributes=false;
-			XmlWriter writer=XmlWriter.Create(path,xws);
-			serializer.WriteObject(writer,data);
-			writer.Close();
+			using (XmlWriter writer=XmlWriter.Create(path,xws))
+			{
+				serializer.WriteObject(writer,data);
+				writer.Close();
+			}
 			Console.WriteLine("[SaveData save] save success.");
 		}catch (Exception e)
 		{
@@ -56,11 +58,13 @@ public class SaveDataManager
 			if (path==null) path=AppDomain.CurrentDomain.BaseDirectory+"setting.xml";
 			
 			DataContractSerializer serializer=new DataContractSerializer(typeof(SaveData));
-			XmlReader reader=XmlReader.Create(path);
-			SaveData data=(SaveData)serializer.ReadObject(reader);
-			reader.Close();
-			Console.WriteLine("[SaveData load] load success.");
-			return data;
+			using (XmlReader reader=XmlReader.Create(path))
+			{
+				SaveData data=(SaveData)serializer.ReadObject(reader);
+				reader.Close();
+				Console.WriteLine("[SaveData load] load success.");
+				return data;
+			}
 		}catch (Exception e)
 		{
 			Console.WriteLine("[SaveData load] load failed.\r\n"+(e.StackTrace));

@@ -84,6 +84,12 @@ namespace Norletix.Tools.Draw
         public static extern int PatBlt(IntPtr hdc, int nXLeft, int nYLeft, int nWidth, int nHeight, int dwRop);
         [DllImport("gdi32.dll")]
         public static extern int DeleteDC(IntPtr hdc);
+        /// <summary>
+        /// Object type for GetCurrentObject: the bitmap selected into a DC.
+        /// </summary>
+        public const int OBJ_BITMAP = 7;
+        [DllImport("gdi32.dll")]
+        public static extern IntPtr GetCurrentObject(IntPtr hdc, int type);
 
         /// <summary>
         /// With Pack = 1 the header fields stay contiguous, so biSize can be 40. The two colour

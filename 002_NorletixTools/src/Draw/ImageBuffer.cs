@@ -20,7 +20,7 @@ namespace Norletix.Tools.Draw
         private Graphics g;
         /// <summary>
         /// dc holds the image and mdc the mask, which stays zero when there is none. gdc is the HDC
-        /// cached by orderDrawScaledImageX.
+        /// that orderDrawScaledImageX holds during its blit.
         /// </summary>
         private IntPtr dc = IntPtr.Zero;
         private IntPtr mdc = IntPtr.Zero;
@@ -130,8 +130,23 @@ namespace Norletix.Tools.Draw
         {
             // The Graphics is disposed before the DC it was created over.
             if (g != null) g.Dispose();
-            if (dc != IntPtr.Zero) GDI32.DeleteDC(dc);
-            if (mdc != IntPtr.Zero) GDI32.DeleteDC(mdc);
+            if (dc != IntPtr.Zero) deleteDC(dc);
+            if (mdc != IntPtr.Zero) deleteDC(mdc);
+            // Cleared, so a later Dispose or the finalizer deletes nothing twice.
+            g = null;
+            dc = mdc = IntPtr.Zero;
+            GC.SuppressFinalize(this);
+        }
+
+        /// <summary>
+        /// Deletes hdc, then the bitmap selected into it: a bitmap can only be deleted once no DC
+        /// holds it.
+        /// </summary>
+        private static void deleteDC(IntPtr hdc)
+        {
+            IntPtr bitmap = GDI32.GetCurrentObject(hdc, GDI32.OBJ_BITMAP);
+            GDI32.DeleteDC(hdc);
+            GDI32.DeleteObject(bitmap);
         }
 
         /// <summary>
@@ -202,8 +217,8 @@ namespace Norletix.Tools.Draw
             g.ReleaseHdc();
         }
         /// <summary>
-        /// The HDC taken from the first g is cached in gdc and reused on every later call, whatever
-        /// g is passed. Nothing here calls ReleaseHdc.
+        /// The HDC of g is held in gdc for the blit and released after it, so g can draw again and
+        /// the next call takes the HDC of the g it is given.
         /// </summary>
         public void orderDrawScaledImageX(Graphics g, int x, int y, int w, int h,
                                     int sx, int sy, int sw, int sh)
@@ -213,6 +228,8 @@ namespace Norletix.Tools.Draw
             }
             GDI32.SetStretchBltMode(gdc, GDI32.COLORONCOLOR);
             GDI32.StretchBlt(gdc, x, y, w, h, dc, sx, sy, sw, sh, GDI32.SRCCOPY);
+            g.ReleaseHdc(gdc);
+            gdc = IntPtr.Zero;
         }
         public void orderDrawScaledImageB(Graphics g, int x, int y, int w, int h,
                                     int sx, int sy, int sw, int sh)
@@ -235,18 +252,19 @@ namespace Norletix.Tools.Draw
         }
 
         /// <summary>
-        /// The mask is ANDed first, so white key areas keep the destination and other areas turn
-        /// black. The image is then ORed over those black areas. Reversing the passes would black
-        /// out the image. Without a mask only the OR pass runs.
+        /// With a mask the image is XORed in, the mask is ANDed, and the image is XORed again:
+        /// white key areas come back to the destination and other areas turn into the image,
+        /// whatever colour the key pixels hold. Without a mask only an OR pass runs.
         /// </summary>
         public void drawScaledSpriteImage(ImageBuffer img, int x, int y, int w, int h,
                                     int sx, int sy, int sw, int sh)
         {
             if (img.mdc != IntPtr.Zero)
             {
+                GDI32.StretchBlt(dc, x, y, w, h, img.dc, sx, sy, sw, sh, GDI32.SRCINVERT);
                 GDI32.StretchBlt(dc, x, y, w, h, img.mdc, sx, sy, sw, sh, GDI32.SRCAND);
             }
-            GDI32.StretchBlt(dc, x, y, w, h, img.dc, sx, sy, sw, sh, GDI32.SRCPAINT);
+            GDI32.StretchBlt(dc, x, y, w, h, img.dc, sx, sy, sw, sh, img.mdc != IntPtr.Zero ? GDI32.SRCINVERT : GDI32.SRCPAINT);
         }
         public void orderDrawScaledSpriteImage(Graphics g, int x, int y, int w, int h,
                                     int sx, int sy, int sw, int sh)
@@ -255,9 +273,10 @@ namespace Norletix.Tools.Draw
             GDI32.SetStretchBltMode(gdc, GDI32.COLORONCOLOR);
             if (mdc != IntPtr.Zero)
             {
+                GDI32.StretchBlt(gdc, x, y, w, h, dc, sx, sy, sw, sh, GDI32.SRCINVERT);
                 GDI32.StretchBlt(gdc, x, y, w, h, mdc, sx, sy, sw, sh, GDI32.SRCAND);
             }
-            GDI32.StretchBlt(gdc, x, y, w, h, dc, sx, sy, sw, sh, GDI32.SRCPAINT);
+            GDI32.StretchBlt(gdc, x, y, w, h, dc, sx, sy, sw, sh, mdc != IntPtr.Zero ? GDI32.SRCINVERT : GDI32.SRCPAINT);
             g.ReleaseHdc();
         }
 
@@ -329,6 +348,7 @@ namespace Norletix.Tools.Draw
             GDI32.SetStretchBltMode(ownDC, GDI32.COLORONCOLOR);
             g.Clear(maskColor);
             g.DrawImage(img, 0, 0, img.Width, img.Height);
+            g.Dispose();
             GDI32.DeleteObject(bitmap);
             GDI32.ReleaseDC(IntPtr.Zero, sdc);
             return ownDC;
@@ -342,6 +362,7 @@ namespace Norletix.Tools.Draw
             GDI32.SelectObject(ownDC, h);
             g = Graphics.FromHdc(ownDC);
             g.DrawImage(img, 0, 0, img.Width, img.Height);
+            g.Dispose();
             GDI32.SetStretchBltMode(ownDC, GDI32.COLORONCOLOR);
             GDI32.DeleteObject(h);
             GDI32.ReleaseDC(IntPtr.Zero, sdc);
@@ -368,19 +389,23 @@ namespace Norletix.Tools.Draw
         private IntPtr createMask(Bitmap img, Color maskColor)
         {
             IntPtr ddbDC = createDDBfromBitmap(img, maskColor);
-            int backup = GDI32.SetBkColor(ddbDC, (maskColor.R << 16) | (maskColor.G << 8) | maskColor.B);
+            // A COLORREF holds blue in its high byte and red in its low byte.
+            int backup = GDI32.SetBkColor(ddbDC, (maskColor.B << 16) | (maskColor.G << 8) | maskColor.R);
             var bitmap = GDI32.CreateBitmap(img.Width, img.Height, 1, 1, 0);
-            var ownDC = GDI32.CreateCompatibleDC(GDI32.GetDC(IntPtr.Zero));
+            IntPtr sdc = GDI32.GetDC(IntPtr.Zero);
+            var ownDC = GDI32.CreateCompatibleDC(sdc);
+            GDI32.ReleaseDC(IntPtr.Zero, sdc);
             GDI32.SelectObject(ownDC, bitmap);
             GDI32.BitBlt(ownDC, 0, 0, img.Width, img.Height, ddbDC, 0, 0, GDI32.SRCCOPY);
             GDI32.SetBkColor(ddbDC, backup);
+            deleteDC(ddbDC);
             IntPtr dibDC = createEmptyDIB(img.Width, img.Height);
             GDI32.PatBlt(dibDC, 0, 0, img.Width, img.Height, GDI32.WHITENESS);
             // A monochrome source is expanded with dibDC's text and background colours, black and
             // white by default. This gives white where the key colour was and black elsewhere.
             GDI32.BitBlt(dibDC, 0, 0, img.Width, img.Height, ownDC, 0, 0, GDI32.SRCCOPY);
-            GDI32.DeleteObject(bitmap);
             GDI32.DeleteDC(ownDC);
+            GDI32.DeleteObject(bitmap);
             return dibDC;
         }
 

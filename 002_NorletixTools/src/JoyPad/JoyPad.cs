@@ -152,10 +152,10 @@ namespace Norletix.Tools.JoyPad
         public const int KEYBOARD_BUTTON_10 = 1 << 13;
         public const int KEYBOARD_BUTTON_11 = 1 << 14;
         public const int KEYBOARD_BUTTON_12 = 1 << 15;
-        public const int KEYBOARD_BUTTON_13 = 1 << 12;
-        public const int KEYBOARD_BUTTON_14 = 1 << 13;
-        public const int KEYBOARD_BUTTON_15 = 1 << 14;
-        public const int KEYBOARD_BUTTON_16 = 1 << 15;
+        public const int KEYBOARD_BUTTON_13 = 1 << 16;
+        public const int KEYBOARD_BUTTON_14 = 1 << 17;
+        public const int KEYBOARD_BUTTON_15 = 1 << 18;
+        public const int KEYBOARD_BUTTON_16 = 1 << 19;
         /// <summary>
         /// The named aliases share bits with the numbered flags, so KEYBOARD_BUTTON_Circle and
         /// KEYBOARD_BUTTON_3 set and read the same bit.

@@ -16,6 +16,8 @@ namespace Norletix.Tools.JoyPad
         private PadConfigPadState state = new PadConfigPadState();
         private PadConfigPadState state_backup = new PadConfigPadState();
         private bool running = false;
+        // Counts the starts, so a poll loop left from an earlier start sees that it is stale.
+        private int session = 0;
         private int checkCount = 0;
         public PadConfigTextBox() : base()
         {
@@ -75,10 +77,11 @@ namespace Norletix.Tools.JoyPad
             }
         }
         /// <summary>
-        /// Polls every 100 ms on the thread pool until Stop clears running. The first phase waits
-        /// until nothing is pressed, so buttons still held on entry are not captured. After that,
-        /// each differing reading replaces state. More than 10 equal non-empty readings in a row
-        /// send Tab, which moves focus away so that Leave calls Stop.
+        /// Polls every 100 ms on the thread pool until Stop clears running or a new Start begins.
+        /// The first phase waits until nothing is pressed, so buttons still held on entry are not
+        /// captured. After that, each differing reading replaces state on the UI thread, unless
+        /// the capture has ended meanwhile. More than 10 equal non-empty readings in a row send
+        /// Tab, which moves focus away so that Leave calls Stop.
         /// </summary>
         private void Start()
         {
@@ -92,11 +95,13 @@ namespace Norletix.Tools.JoyPad
             state_backup = state;
             running = true;
             bool first = true;
+            int id = ++session;
+            Func<bool> current = () => running && id == session;
 
             // 入力監視スレッド
             Task.Run(async () => {
 
-                while (running)
+                while (current())
                 {
                     // 今のパッドのボタン設定状態を取る
                     var tmp = new PadConfigPadState();
@@ -124,16 +129,21 @@ namespace Norletix.Tools.JoyPad
                             // SendKeys must run on the UI thread, hence Invoke.
                             Invoke(new MethodInvoker(delegate ()
                             {
-                                SendKeys.Send("{TAB}");
+                                if (current()) SendKeys.Send("{TAB}");
                             }));
                         }
                     }
                     else
                     {
-                        // １回でも違うボタン設定を取れたら、入力を受け付ける
-                        state = tmp;
-                        // テキストボックスにボタン震燈の変更を通知する
-                        UpdateText(state);
+                        checkCount = 0;
+                        Invoke(new MethodInvoker(delegate ()
+                        {
+                            if (!current()) return;
+                            // １回でも違うボタン設定を取れたら、入力を受け付ける
+                            state = tmp;
+                            // テキストボックスにボタン震燈の変更を通知する
+                            UpdateText(state);
+                        }));
                     }
                     System.GC.Collect();
                     await Task.Delay(100);

@@ -78,9 +78,9 @@ namespace Norletix.Tools.JoyPad
                 return;
             }
 
-            // Reads at most four pads. A failure on one pad is ignored, and the other pads still
-            // count.
-            for (int padNumber = 0; padNumber < Math.Min(4, JoyPad.GetDeviceNumber()); ++padNumber)
+            // Reads at most four pads, and pad 0 even with no device, so the keyboard mask is read.
+            // A failure on one pad is ignored, and the other pads still count.
+            for (int padNumber = 0; padNumber < Math.Max(1, Math.Min(4, JoyPad.GetDeviceNumber())); ++padNumber)
             {
                 try
                 {

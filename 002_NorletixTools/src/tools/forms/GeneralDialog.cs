@@ -53,7 +53,9 @@ namespace Norletix.Tools.tools.forms
                 form.button_cancel.Visible = false;
             }
 
-            return form.ShowDialog();
+            DialogResult result = form.ShowDialog();
+            form.Dispose();
+            return result;
         }
 
         private void button_ok_Click(object sender, System.EventArgs e)

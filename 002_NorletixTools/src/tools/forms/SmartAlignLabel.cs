@@ -43,6 +43,8 @@ namespace Norletix.Tools.tools.forms
 
             using (var brush = new SolidBrush(ForeColor))
                 g.DrawString(Text, Font, brush, box, str_fmt);
+            str_fmt_center.Dispose();
+            str_fmt_others.Dispose();
         }
     }
 }

@@ -25,6 +25,8 @@ namespace Norletix.Tools.tools.util
             bmp1.MakeTransparent();
             var icon1 = Icon.FromHandle(bmp1.GetHicon());
             cursor = new Cursor(icon1.Handle);
+            // The icon handle is the cursor's and stays; the bitmap is needed no more.
+            bmp1.Dispose();
 
         }
 
