@@ -116,14 +116,14 @@ namespace BatteryGadget
             return null;
         }
 
-        private DeviceInformation FindUnknownDevices(string id)
+        private DeviceInformation FindUnknownDevice(string id)
         {
-            foreach (DeviceInformation bleDeviceDisplay
+            foreach (DeviceInformation unknownDevice
                               in UnknownDevices)
             {
-                if (bleDeviceDisplay.Id == id)
+                if (unknownDevice.Id == id)
                 {
-                    return bleDeviceDisplay;
+                    return unknownDevice;
                 }
             }
             return null;
@@ -185,18 +185,18 @@ namespace BatteryGadget
                         else
                         {
                             //ないなら
-                            DeviceInformation device_i = FindUnknownDevices(deviceInfoUpdate.Id);
-                            if (device_i != null)
+                            DeviceInformation unknownDevice = FindUnknownDevice(deviceInfoUpdate.Id);
+                            if (unknownDevice != null)
                             {
                                 // The unknown entry is updated in place; once it has a name it
                                 // moves to the known list, and it leaves the unknown list at the
                                 // same moment, so it is never in both.
-                                device_i.Update(deviceInfoUpdate);
+                                unknownDevice.Update(deviceInfoUpdate);
                                 //使えるデバイスと判断したら
-                                if (device_i.Name != string.Empty)
+                                if (unknownDevice.Name != string.Empty)
                                 {
-                                    KnownDevices.Add(new BluetoothLEDeviceDisplay(device_i));
-                                    UnknownDevices.Remove(device_i);
+                                    KnownDevices.Add(new BluetoothLEDeviceDisplay(unknownDevice));
+                                    UnknownDevices.Remove(unknownDevice);
                                 }
                             }
                         }
@@ -222,10 +222,10 @@ namespace BatteryGadget
                         }
 
                         //unknowndevice
-                        DeviceInformation device_i = FindUnknownDevices(deviceInfoUpdate.Id);
-                        if (device_i != null)
+                        DeviceInformation unknownDevice = FindUnknownDevice(deviceInfoUpdate.Id);
+                        if (unknownDevice != null)
                         {
-                            UnknownDevices.Remove(device_i);
+                            UnknownDevices.Remove(unknownDevice);
                         }
                     }//ここまで
                 }

@@ -100,7 +100,7 @@ namespace BatteryGadget {
                                                 // The level is the first byte of the value, read
                                                 // unsigned, so the result is 0 to 255; an empty
                                                 // buffer throws here and is caught below.
-                                                int level = (int)data[0];
+                                                int level = data[0];
                                                 Console.WriteLine("battery level = " + level);
                                                 return level;
                                             }

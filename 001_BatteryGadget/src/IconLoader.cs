@@ -15,7 +15,7 @@ namespace BatteryGadget {
         /// </summary>
         public static Icon GetIconFromEXEDLL(string path, int iconIndex, bool bigSize = true) {
             try {
-                Icon[] Icons = new Icon[2];
+                Icon[] icons = new Icon[2];
                 IntPtr largeIconHandle = IntPtr.Zero;
                 IntPtr smallIconHandle = IntPtr.Zero;
                 // Only one icon is requested; the returned count is not checked, so a failed
@@ -23,16 +23,16 @@ namespace BatteryGadget {
                 IconLoader.ExtractIconEx(path, iconIndex, out largeIconHandle, out smallIconHandle, 1);
                 // Clone copies the icon so the native handles can be destroyed right after without
                 // invalidating the returned Icon.
-                Icons[0] = (Icon)System.Drawing.Icon.FromHandle(largeIconHandle).Clone();
-                Icons[1] = (Icon)System.Drawing.Icon.FromHandle(smallIconHandle).Clone();
+                icons[0] = (Icon)System.Drawing.Icon.FromHandle(largeIconHandle).Clone();
+                icons[1] = (Icon)System.Drawing.Icon.FromHandle(smallIconHandle).Clone();
                 DestroyIcon(largeIconHandle);
                 DestroyIcon(smallIconHandle);
                 if (bigSize) {
-                    Icons[1].Dispose();
-                    return Icons[0];
+                    icons[1].Dispose();
+                    return icons[0];
                 }
-                Icons[0].Dispose();
-                return Icons[1];
+                icons[0].Dispose();
+                return icons[1];
             } catch (Exception) {
                 // ignore any exception
             }

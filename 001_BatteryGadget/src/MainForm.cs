@@ -147,7 +147,6 @@ namespace BatteryGadget
         {
             SettingLoad();
 
-            const int MARGIN = 6;
             int y = MARGIN;
             for (int i = 0; i < MAX_DEVICE_NUM; i++)
             {
@@ -415,18 +414,16 @@ namespace BatteryGadget
             // slots.
             foreach (DeviceDisplayEntry entry in settingData.GetVisibleDevices(info).Take(MAX_DEVICE_NUM))
             {
-                BluetoothBatteryInfo temp = entry.Info;
-                int level = temp.level;
-                bool connected = temp.connected;
+                BluetoothBatteryInfo device = entry.Info;
 
                 BatteryStatus s = status[index++];
-                Bitmap icon = LoadIcon(temp.icon, settingData.DARK_MODE);
+                Bitmap icon = LoadIcon(device.icon, settingData.DARK_MODE);
 
-                s.SetStatus(temp.name, level, connected, icon, settingData);
+                s.SetStatus(device.name, device.level, device.connected, icon, settingData);
 
                 string last = notifyIconText;
 
-                notifyIconText += string.Format("{0}% : {1}\r\n", level, temp.name);
+                notifyIconText += string.Format("{0}% : {1}\r\n", device.level, device.name);
                 // Keeps the tooltip under 128 characters so SetNotifyIconText never throws. A
                 // device line that would overflow is dropped, but a shorter line after it can
                 // still fit.
@@ -450,7 +447,7 @@ namespace BatteryGadget
                 int bottom = this.Top + this.Height;
                 // The height is one margin, plus (row height + margin) per visible row, plus 2.
                 // For example, with 30-pixel rows and 3 devices: 6 + 36 * 3 + 2 = 116.
-                int height = 6 + (status[0].Height + 6) * index + 2;
+                int height = MARGIN + (status[0].Height + MARGIN) * index + 2;
                 if (this.Height != height)
                 {
                     this.Height = height;
@@ -642,7 +639,7 @@ namespace BatteryGadget
             // MainForm_Load has built the rows.
             for (int i = 0; i < MAX_DEVICE_NUM && status[i] != null; i++)
             {
-                status[i].Left = 6;
+                status[i].Left = MARGIN;
                 // Rows start at x = 6 and stop 6 + 2 pixels short of the right edge, leaving equal
                 // side margins inside the border.
                 status[i].Width = this.Width - MARGIN * 2 - 2;
@@ -724,7 +721,6 @@ namespace BatteryGadget
         {
             BluetoothLEDeviceDisplay[] display = bleDeviceManager.GetBluetoothLEDeviceDisplays();
             BluetoothBatteryInfo[] info = new BluetoothBatteryInfo[display.Length];
-            int levelPers;
 
             for (int i = 0; i < display.Length; i++)
             {
@@ -734,9 +730,7 @@ namespace BatteryGadget
 
                 // Devices are read one after another. A slow device delays every row after it, and
                 // bleInfo is replaced only after all have been read.
-                int volume = await display[i].GetBatteryVolume();
-                levelPers = volume;
-                info[i].level = levelPers;
+                info[i].level = await display[i].GetBatteryVolume();
                 info[i].name = display[i].Name;
                 info[i].connected = display[i].IsConnected;
                 info[i].icon = display[i].Icon;
@@ -886,10 +880,10 @@ namespace BatteryGadget
                 // excluded so the designer never makes these calls.
                 if (settingData.WINDOW_DWM && !this.DesignMode && 6 <= System.Environment.OSVersion.Version.Major)
                 {
-                    bool int_enabled = false;
-                    DwmIsCompositionEnabled(out int_enabled);
+                    bool enabled = false;
+                    DwmIsCompositionEnabled(out enabled);
 
-                    if (int_enabled)
+                    if (enabled)
                     {
                         // Set Policy
                         int policy = 2; // The window is transparent

@@ -16,7 +16,7 @@ namespace BatteryGadget
                 @"SOFTWARE\Luculent Systems\Bluetooth Battery Monitor\ApiServer");
 
             // サーバー起動ポート番号
-            key.SetValue("port", (int)9876);
+            key.SetValue("port", 9876);
 
             key.Close();
         }

@@ -303,7 +303,7 @@ namespace BatteryGadget
 		/// <summary>
 		/// The press point is kept in client coordinates.
 		/// </summary>
-		public void MainForm_MouseDown(object sender, MouseEventArgs e)
+		public void SettingForm_MouseDown(object sender, MouseEventArgs e)
 		{
 			if ((e.Button & MouseButtons.Left) == MouseButtons.Left)
 			{
@@ -314,7 +314,7 @@ namespace BatteryGadget
 		//===========================================================
 		//  ドラッグ中
 		//===========================================================
-		public void MainForm_MouseMove(object sender, MouseEventArgs e)
+		public void SettingForm_MouseMove(object sender, MouseEventArgs e)
 		{
 			if ((e.Button & MouseButtons.Left) == MouseButtons.Left)
 			{
@@ -657,8 +657,8 @@ namespace BatteryGadget
 			this.Name = "SettingForm";
 			this.Deactivate += new EventHandler(this.SettingForm_Deactivate);
 			this.Load += new EventHandler(this.SettingForm_Load);
-			this.MouseDown += new MouseEventHandler(this.MainForm_MouseDown);
-			this.MouseMove += new MouseEventHandler(this.MainForm_MouseMove);
+			this.MouseDown += new MouseEventHandler(this.SettingForm_MouseDown);
+			this.MouseMove += new MouseEventHandler(this.SettingForm_MouseMove);
 			this.ResumeLayout(false);
 			this.PerformLayout();
 		}
