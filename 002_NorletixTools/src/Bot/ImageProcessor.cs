@@ -395,8 +395,8 @@ public class ImageProcessor
 				int _tgs=(tempcol.R*r+tempcol.G*g+tempcol.B*b)/10;
 				int _targs=(targetcol.R*r+targetcol.G*g+targetcol.B*b)/10;
 				
-				targetgs[template.Width*y+x]=_tgs;
-				tempgs[template.Width*y+x]=_targs;
+				tempgs[template.Width*y+x]=_tgs;
+				targetgs[template.Width*y+x]=_targs;
 			}
 		}
 		

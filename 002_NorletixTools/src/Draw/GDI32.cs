@@ -147,9 +147,8 @@ namespace Norletix.Tools.Draw
             // coordinates. A positive value would store the image bottom-up.
             bmi.biHeight = -y;  // top-down
             IntPtr bits;
-            // Usage 0 is DIB_RGB_COLORS. biCompression stays at its default of zero, which is
-            // BI_RGB.
-            return GDI32.CreateDIBSection(IntPtr.Zero, ref bmi, 0, out bits, IntPtr.Zero, 0);
+            // biCompression stays at its default of zero, which is BI_RGB.
+            return GDI32.CreateDIBSection(IntPtr.Zero, ref bmi, DIB_RGB_COLORS, out bits, IntPtr.Zero, 0);
         }
     }
 }

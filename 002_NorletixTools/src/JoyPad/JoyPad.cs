@@ -322,7 +322,7 @@ namespace Norletix.Tools.JoyPad
         /// </summary>
         public bool ButtonUP
         {
-            get { return JoyInfoEx.dwPOV == 31500 || JoyInfoEx.dwPOV == 0 || JoyInfoEx.dwPOV == 4500 || (JoyInfoEx.dwButtons & JOY_BUTTONUP) != 0 || KeyboardIsOn(KEYBOARD_BUTTON_UP); }
+            get { return JoyInfoEx.dwPOV == 31500 || JoyInfoEx.dwPOV == JOY_POVFORWARD || JoyInfoEx.dwPOV == 4500 || (JoyInfoEx.dwButtons & JOY_BUTTONUP) != 0 || KeyboardIsOn(KEYBOARD_BUTTON_UP); }
         }
         public bool ButtonRIGHT
         {
@@ -577,7 +577,7 @@ namespace Norletix.Tools.JoyPad
             if (padNumber < GetDeviceNumber())
             {
                 // 入力状態を取得できたら
-                if (joyGetPosEx(this.padNumber, this.ptr) == 0)
+                if (joyGetPosEx(this.padNumber, this.ptr) == JOYERR.NOERROR)
                 {
                     // 構造体にする
                     JoyInfoEx = (JOYINFOEX)Marshal.PtrToStructure(this.ptr, JoyInfoEx.GetType());

@@ -48,7 +48,6 @@ namespace Norletix.Tools.JoyPad
         /// </summary>
         public void SetPadState(JoyPad pad)
         {
-            PadConfigPadState current = this;
             for (int i = 0; i < 4; ++i)
             {
                 bool innerButtonChecked = false;
@@ -57,11 +56,11 @@ namespace Norletix.Tools.JoyPad
                 pad.Update();
                 for (int j=0;j< MAX_BUTTON; ++j)
                 {
-                    current.buttonState[j] |= pad.Button(j);
+                    buttonState[j] |= pad.Button(j);
                     innerButtonChecked |= pad.Button(j);
                 }
-                current.RT |= pad.Trigger < -0.5;
-                current.LT |= pad.Trigger > 0.5;
+                RT |= pad.Trigger < -0.5;
+                LT |= pad.Trigger > 0.5;
 
                 // パッドのインストールがされているのに、ボタンを押していないのに
                 // ボタン状態が不正なときはコンフィグできないので回避する

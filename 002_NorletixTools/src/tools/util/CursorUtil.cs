@@ -15,18 +15,18 @@ namespace Norletix.Tools.tools.util
         }
         private void initCursor()
         {
-            var bmp1 = new Bitmap(1, 1);
-            var graphics = Graphics.FromImage(bmp1);
+            var bitmap = new Bitmap(1, 1);
+            var graphics = Graphics.FromImage(bitmap);
             graphics.FillRectangle(Brushes.Black, graphics.VisibleClipBounds);
             graphics.Dispose();
 
             // With no argument, MakeTransparent uses the bottom-left pixel's colour, so the single
             // black pixel becomes transparent.
-            bmp1.MakeTransparent();
-            var icon1 = Icon.FromHandle(bmp1.GetHicon());
-            cursor = new Cursor(icon1.Handle);
+            bitmap.MakeTransparent();
+            var icon = Icon.FromHandle(bitmap.GetHicon());
+            cursor = new Cursor(icon.Handle);
             // The icon handle is the cursor's and stays; the bitmap is needed no more.
-            bmp1.Dispose();
+            bitmap.Dispose();
 
         }
 
