@@ -4,7 +4,7 @@
 # that every Windows profile has.
 set -euo pipefail
 cd "$(dirname "$0")"
-dotnet build 001_BatteryGadget/BatteryGadget.csproj -nologo -v q
+dotnet build BatteryGadget/BatteryGadget.csproj -nologo -v q
 mkdir -p "$HOME/.mono/registry/CurrentUser/software/microsoft/windows/currentversion/run"
 export BLE_DEVICES_FILE="${BLE_DEVICES_FILE:-$PWD/stubs/WindowsRuntime/devices.sample.json}"
-exec mono 001_BatteryGadget/bin/Debug/net48/BatteryGadget.exe
+exec mono BatteryGadget/bin/Debug/net48/BatteryGadget.exe
